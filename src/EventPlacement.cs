@@ -261,7 +261,8 @@ public class EventPlacement : MonoBehaviour {
 					if (d < 40) {
 						int staticInd = Random.Range(0, realStatics.Length);
 						GameObject go = (GameObject)Instantiate(realStatics[staticInd], new Vector3((v0.x+v1.x)/2f, (v0.y+v1.y)/2f, 1f), Quaternion.identity);
-						float s = Random.Range(staticObjectScaleRange[staticInd].x, staticObjectScaleRange[staticInd].y);
+						int objectInd = System.Array.IndexOf(staticObjects, realStatics[staticInd]);
+						float s = Random.Range(staticObjectScaleRange[objectInd].x, staticObjectScaleRange[objectInd].y);
 						go.transform.localScale = Vector3.one * s; 
 						go.transform.parent = container.transform;
 						SpriteColorSetter sc0 = go.GetComponent<SpriteColorSetter>();
