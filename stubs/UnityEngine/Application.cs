@@ -26,6 +26,7 @@ public static class Application {
 			g.Kill();
 		}
 		GameObject.all.Clear();
+		destroying.Clear();
 		MonoBehaviour.all.Clear();
 		MonoBehaviour.coroutines.Clear();
 		Animator.all.Clear();
