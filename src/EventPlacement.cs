@@ -238,7 +238,8 @@ public class EventPlacement : MonoBehaviour {
 				int validStaticInd = 0;
 				for (int j = 0; j < staticObjects.Length; j++) {
 					int startIndex = (int)staticObjectHoleRange[j][0];
-					startIndex = startIndex < 0 ? GameStatic.holes.Length : startIndex;
+					// A negative start means from the first hole.
+					startIndex = startIndex < 0 ? 0 : startIndex;
 					int endIndex = (int)staticObjectHoleRange[j][1];
 					// A negative end means up to the last hole.
 					endIndex = endIndex < 0 ? GameStatic.holes.Length-1 : endIndex;
@@ -287,8 +288,9 @@ public class EventPlacement : MonoBehaviour {
 		for (int i = 0; i < placedStaticObjects.Length; i++) {
 			GameObject go = placedStaticObjects[i];
 			if (go != null) {
-				// Objects more than 20 units horizontally from the current hole are switched off.
-				if (Mathf.Abs(go.transform.position.x - GameStatic.terrainVerts[GameStatic.holes[GameStatic.holeNum]].x) > 20f) {
+				// Objects more than staticObjectActiveRange horizontally from the current hole are
+				// switched off.
+				if (Mathf.Abs(go.transform.position.x - GameStatic.terrainVerts[GameStatic.holes[GameStatic.holeNum]].x) > staticObjectActiveRange) {
 					go.SetActive(false);
 				}
 				else {

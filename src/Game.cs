@@ -121,7 +121,6 @@ public class Game : MonoBehaviour {
 				mouthAnim.SetBool("isMoving", false);
 				mouthDown = false;
 				ball.SetActive(true);
-				ResetBall();
 				eating = false;
 
 				mouth.transform.parent.position = hidePos;
@@ -130,6 +129,7 @@ public class Game : MonoBehaviour {
 				GameStatic.holeHitCount[GameStatic.holeNum]++;
 				
 				GameStatic.holeNum++;
+				ResetBall();
 				
 				SaveScript.Save();
 

@@ -38,6 +38,7 @@ public static class SaveScript {
 
 	public static void DeleteAll() {
 		PlayerPrefs.DeleteAll ();
+		hasSave = false;
 	}
 
 	private static void SetIntArray(string name, int[] array) {

@@ -116,6 +116,11 @@ public class JobTests {
 		GameScene.Wait(0.3f);
 		Assert.False(ball.activeSelf);
 		Assert.Equal((Vector3)cup, GameScene.plug.transform.position);
+		for (int i = 0; i < 100 && !ball.activeSelf; i++) {
+			Application.Step();
+		}
+		// Back at once above the hole just sunk, not the one before it.
+		Assert.Equal(Play.AboveHole(0), ball.transform.position);
 		GameScene.Wait(1.2f);
 		Assert.Equal(1, GameStatic.holeNum);
 		Assert.Equal(1, PlayerPrefs.GetInt("HoleNum"));
@@ -191,6 +196,12 @@ public class JobTests {
 		}
 		Assert.InRange(shown, 1, container.childCount - 1);
 		Assert.True(hues.Count > container.childCount / 2);
+		// A negative start hole means from the first hole.
+		PlayerPrefs.DeleteAll();
+		Application.LoadLevel("Game");
+		GameScene.events.staticObjectHoleRange[0] = new Vector2(-1, 25);
+		Application.Step();
+		Assert.NotNull(GameObject.Find("StaticObjectContainer").transform.Find("Tree(Clone)"));
 	}
 
 	[Fact]
