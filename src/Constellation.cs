@@ -9,14 +9,14 @@ public class Constellation : MonoBehaviour {
 	public float minAlpha;
 	public float pulseTime = 2.0f;
 	private float maxAlphaFactor = 1f;
-	private Color bColor;
+	private Color baseColor;
 	private Color maxColor;
 	private Color minColor;
 	public bool isActive;
 
 	// Use this for initialization
 	void Start () {
-		bColor = new Color(1f, 1f, 1f, maxAlpha);
+		baseColor = new Color(1f, 1f, 1f, maxAlpha);
 		maxColor = new Color(1f, 1f, 1f, maxAlpha);
 		minColor = new Color(1f, 1f, 1f, minAlpha);
 		sprite.color = minColor;
@@ -68,7 +68,7 @@ public class Constellation : MonoBehaviour {
 	/// </summary>
 	public void SetMaxAlphaFactor(float percent) {
 		maxAlphaFactor = percent;
-		maxColor = new Color(bColor.r, bColor.g, bColor.b, maxAlpha * maxAlphaFactor);
+		maxColor = new Color(baseColor.r, baseColor.g, baseColor.b, maxAlpha * maxAlphaFactor);
 		Color c = stars.color;
 		stars.color = new Color (c.r, c.g, c.b, percent);
 	}

@@ -266,13 +266,13 @@ public class EventPlacement : MonoBehaviour {
 						float s = Random.Range(staticObjectScaleRange[objectInd].x, staticObjectScaleRange[objectInd].y);
 						go.transform.localScale = Vector3.one * s; 
 						go.transform.parent = container.transform;
-						SpriteColorSetter sc0 = go.GetComponent<SpriteColorSetter>();
-						if (sc0 != null) {
-							HSBColor oldC = new HSBColor(sc0.sprites[0].color);
+						SpriteColorSetter colorSetter = go.GetComponent<SpriteColorSetter>();
+						if (colorSetter != null) {
+							HSBColor oldC = new HSBColor(colorSetter.sprites[0].color);
 							// Random hue, keeping the first sprite's saturation, brightness and
 							// alpha.
 							HSBColor newC = new HSBColor(Random.Range(0f, 1f), oldC.s, oldC.b, oldC.a);
-							sc0.SetColor(newC.ToColor());
+							colorSetter.SetColor(newC.ToColor());
 						}
 						placedStaticObjects[placedStaticInd] = go;
 						placedStaticInd++;
@@ -343,9 +343,9 @@ public class EventPlacement : MonoBehaviour {
 				}
 				else {
 					// Past the last transition, only the final material is shown.
-					Material[] c00 = new Material[1];
-					c00[0] = info.mats[info.mats.Length-1];
-					go.renderer.materials = c00;
+					Material[] finalMats = new Material[1];
+					finalMats[0] = info.mats[info.mats.Length-1];
+					go.renderer.materials = finalMats;
 					info.currMats = go.renderer.materials;
 				}
 			}

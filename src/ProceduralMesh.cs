@@ -32,7 +32,7 @@ public class ProceduralMesh : MonoBehaviour {
 
 	private int numSegs;
 	private int segSize = 5;
-	private int holesplitPoint = 2;
+	private int holeSplitPoint = 2;
 	private int[] segMajorInd = new int[2];
 
 	private int prevHole;
@@ -214,11 +214,11 @@ public class ProceduralMesh : MonoBehaviour {
 			case 3:
 				// features[0] and [1] are both 0, so two vertices always exist before any code 3.
 				Vector2 lastPos = return_val[ind-1];
-				Vector2 twoBPos = return_val[ind-2];
+				Vector2 beforeLastPos = return_val[ind-2];
 				// After a vertical rise the step climbs at least 0.3 higher. Otherwise a lip juts
 				// 0.2 ahead and then drops at least 0.3. The 0.3 gap takes priority over the
 				// yHigh/yLow bounds.
-				if(lastPos.x == twoBPos.x && lastPos.y > twoBPos.y) {
+				if(lastPos.x == beforeLastPos.x && lastPos.y > beforeLastPos.y) {
 					newY = y;
 					y = Random.Range(yLow, yHigh);
 					if(y < newY + 0.3f) {
@@ -285,7 +285,7 @@ public class ProceduralMesh : MonoBehaviour {
 		// The segment runs through the bottom-left cup corner (holes[k]+1) of hole
 		// segSize*numSegs. Segment 1 ends inside hole index 5 and carries flags 0–4. There must be
 		// more holes than segSize*numSegs.
-		int segLength = GameStatic.holes [segSize * numSegs] - majorIndex + holesplitPoint;
+		int segLength = GameStatic.holes [segSize * numSegs] - majorIndex + holeSplitPoint;
 
 		Vector2[] verts = new Vector2[segLength + 2];
 		for (int i = 0; i < segLength; i++) {
@@ -299,8 +299,8 @@ public class ProceduralMesh : MonoBehaviour {
 		// The next segment starts on the shared cup corner, so there is no gap.
 		majorIndex--;
 
-		GameObject LevelMesh = new GameObject("Seg" + seg);
-		PolygonCollider2D polyColl = LevelMesh.AddComponent<PolygonCollider2D>();
+		GameObject levelMesh = new GameObject("Seg" + seg);
+		PolygonCollider2D polyColl = levelMesh.AddComponent<PolygonCollider2D>();
 		polyColl.SetPath(0, verts);
 		polyColl.sharedMaterial = testPhysMaterial;
 		
@@ -319,12 +319,12 @@ public class ProceduralMesh : MonoBehaviour {
 		segs[seg].RecalculateNormals();
 		segs[seg].RecalculateBounds();
 		
-		MeshFilter meshFilter = LevelMesh.AddComponent<MeshFilter>();
+		MeshFilter meshFilter = levelMesh.AddComponent<MeshFilter>();
 		meshFilter.mesh = segs[seg];
 		
-		LevelMesh.AddComponent<MeshRenderer> ();
+		levelMesh.AddComponent<MeshRenderer> ();
 		if (testMeshMaterial != null) {
-			LevelMesh.renderer.material = testMeshMaterial;
+			levelMesh.renderer.material = testMeshMaterial;
 		}
 
 		for (int i = segSize * (numSegs - 1); i < segSize * numSegs; i++) {
@@ -332,10 +332,10 @@ public class ProceduralMesh : MonoBehaviour {
 			// destroyed with it.
 			GameObject g = (GameObject)Instantiate(holeFlag, GameStatic.terrainVerts[GameStatic.holes[i]+4], Quaternion.identity);
 			g.transform.Find("HoleNumText").GetComponent<TextMesh>().text = "" + (i + 1);
-			g.transform.parent = LevelMesh.transform;
+			g.transform.parent = levelMesh.transform;
 		}
 
-		segObjs [seg] = LevelMesh;
+		segObjs [seg] = levelMesh;
 		seg = (seg == 1) ? 0 : 1;
 		// Registers the count for the next SaveScript.Save, which Start reads back through
 		// LoadInt.
