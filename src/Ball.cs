@@ -57,7 +57,7 @@ public class Ball : MonoBehaviour
 		// volume 0.5, and the volume reaches 1 at a speed of 4.
 		float realMagnitude = magnitude / 4;
 		if (realMagnitude > 0.1f) {
-			audio.volume = Mathf.Clamp(magnitude/4, 0, 1);
+			audio.volume = Mathf.Clamp(realMagnitude, 0, 1);
 			audio.Play ();
 		}
 	}

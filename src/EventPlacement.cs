@@ -115,7 +115,7 @@ public class EventPlacement : MonoBehaviour {
 					starRotator.StartStars();
 				}
 				// Hole 18 with starStart 15 and end 20 gives 0.6.
-				float starPercent = (float)(GameStatic.holeNum - starStart)/(float)(ss.matPos[ss.matInd] - starStart);
+				float starPercent = (float)(GameStatic.holeNum - starStart)/(ss.matPos[ss.matInd] - starStart);
 				starRotator.UpdateAlpha(starPercent);
 			}
 			else if (ss.matInd % 2 == 0 && GameStatic.holeNum > skyStart) {
@@ -127,7 +127,7 @@ public class EventPlacement : MonoBehaviour {
 				}
 				// Hole 22 with skyStart 20 and starEnd 25 gives 0.6; stars stop once this reaches
 				// 0.
-				float starPercent = 1f-(float)(GameStatic.holeNum - skyStart)/(float)(starEnd - skyStart);
+				float starPercent = 1f-(float)(GameStatic.holeNum - skyStart)/(starEnd - skyStart);
 				if (starPercent <= 0f) {
 					starRotator.StopStars();
 				}
@@ -179,12 +179,11 @@ public class EventPlacement : MonoBehaviour {
 						starRotator.gameObject.SetActive(true);
 						starRotator.StartStars();
 					}
-					float starPercent = (float)(GameStatic.holeNum - starStart)/(float)(ss.matPos[ss.matInd] - starStart);
+					float starPercent = (float)(GameStatic.holeNum - starStart)/(ss.matPos[ss.matInd] - starStart);
 					starRotator.UpdateAlpha(starPercent);
 				}
 				else if (starRotator.isAnimating) {
-					starStart = (ss.matPos[ss.matInd]+ss.matPos[ss.matInd-1])/2;
-					float starPercent = 1f-(float)(GameStatic.holeNum - ss.matPos[ss.matInd-1])/(float)(starStart - ss.matPos[ss.matInd-1]);
+					float starPercent = 1f-(float)(GameStatic.holeNum - ss.matPos[ss.matInd-1])/(starStart - ss.matPos[ss.matInd-1]);
 					if (starPercent <= 0f) {
 						starRotator.StopStars();
 					}
@@ -312,7 +311,7 @@ public class EventPlacement : MonoBehaviour {
 					Color c0 = go.renderer.materials[0].color;
 					Color c1 = go.renderer.materials[1].color;
 					// Matpos 10 and 20 at hole 14 gives 0.4, capped at 1.
-					float percent = (float)(GameStatic.holeNum - info.matPos[info.matInd-1])/((float)info.matPos[info.matInd] - (float)info.matPos[info.matInd-1]);
+					float percent = (float)(GameStatic.holeNum - info.matPos[info.matInd-1])/(info.matPos[info.matInd] - info.matPos[info.matInd-1]);
 					if (percent >= 1) {
 						percent = 1;
 					}
@@ -364,7 +363,7 @@ public class EventPlacement : MonoBehaviour {
 			SpriteRenderer sprite = info.sprites[i];
 			if (sprite != null) {
 				if (info.colInd < info.colors.Length) {
-					float percent = (float)(GameStatic.holeNum - info.colorPos[info.colInd-1])/((float)info.colorPos[info.colInd] - (float)info.colorPos[info.colInd-1]);
+					float percent = (float)(GameStatic.holeNum - info.colorPos[info.colInd-1])/(info.colorPos[info.colInd] - info.colorPos[info.colInd-1]);
 					if (percent >= 1) {
 						percent = 1;
 					}

@@ -23,7 +23,7 @@ public class GameCamera : MonoBehaviour {
 		orthoSize = cam.orthographicSize;
 		
 		holeNum = GameStatic.holeNum;
-		ar = (float)Screen.width / (float)Screen.height;
+		ar = (float)Screen.width / Screen.height;
 		
 		// Narrow screens, aspect under 1.5, get a bigger orthographic size, e.g. 4:3 adds about
 		// 1.33.
@@ -76,7 +76,7 @@ public class GameCamera : MonoBehaviour {
 		// least 1.
 		float xpos = GameStatic.terrainVerts[GameStatic.holes[holeNum - 1] - 1].x;
 		
-		ar = (float)Screen.width / (float)Screen.height;
+		ar = (float)Screen.width / Screen.height;
 		
 		halfWidth = camera.orthographicSize * ar;
 		
@@ -107,7 +107,7 @@ public class GameCamera : MonoBehaviour {
 		
 		float xpos = GameStatic.terrainVerts[GameStatic.holes[holeNum - 1] - 1].x;
 		
-		ar = (float)Screen.width / (float)Screen.height;
+		ar = (float)Screen.width / Screen.height;
 		
 		halfWidth = camera.orthographicSize * ar;
 		

@@ -33,7 +33,7 @@ public static class SaveScript {
 		// Reads as many entries as holeHitCount already has, so the array must be sized first.
 		// Missing keys read as 0.
 		GameStatic.holeHitCount = GetIntArray ("HoleHitCount", GameStatic.holeHitCount.Length);
-		hasSave = (PlayerPrefs.GetInt ("HasSave") == 1) ? true : false;
+		hasSave = PlayerPrefs.GetInt ("HasSave") == 1;
 	}
 
 	public static void DeleteAll() {
@@ -51,8 +51,7 @@ public static class SaveScript {
 	private static int[] GetIntArray(string name, int size) {
 		int[] retArray = new int[size];
 		for (int i = 0; i < size; i++) {
-			int tempInt = PlayerPrefs.GetInt(name + "_" + i);
-			retArray[i] = tempInt;
+			retArray[i] = PlayerPrefs.GetInt(name + "_" + i);
 		}
 		return retArray;
 	}

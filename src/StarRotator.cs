@@ -23,8 +23,7 @@ public class StarRotator : MonoBehaviour {
 
 	void Start() {
 		startRot = Quaternion.identity;
-		float tempTime = SaveScript.LoadFloat ("StarRotator-ElapsedTime");
-		elapsedTime = tempTime;
+		elapsedTime = SaveScript.LoadFloat ("StarRotator-ElapsedTime");
 	}
 	// Update is called once per frame
 	void Update () {
