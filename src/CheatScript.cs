@@ -25,8 +25,6 @@ public class CheatScript : MonoBehaviour {
 			if (loopTimeRemaining > 0) {
 				loopTimeRemaining -= Time.deltaTime;
 			}
-			else {
-			}
 		}
 	}
 }

@@ -174,7 +174,8 @@ public class EventPlacement : MonoBehaviour {
 			}
 			if (ss.matInd < ss.mats.Length) {
 				int starStart = (ss.matPos[ss.matInd]+ss.matPos[ss.matInd-1])/2;
-				if (ss.matInd % 2 == 1 && GameStatic.holeNum > starStart) {				Debug.Log ("STARS PLS");
+				if (ss.matInd % 2 == 1 && GameStatic.holeNum > starStart) {
+					Debug.Log ("STARS PLS");
 					if (!starRotator.isAnimating) {
 						starRotator.gameObject.SetActive(true);
 						starRotator.StartStars();
